@@ -1,0 +1,153 @@
+// Stand-in for Prism (not served by the package registry here), written from the app's callers.
+// Loads no WPF type: CanExecuteChanged is raised only when the owner asks for it.
+using System.Windows.Input;
+
+namespace Prism.Commands;
+
+public abstract class DelegateCommandBase : ICommand, IActiveAware
+{
+    // Handlers are called on the context the command was made on (the UI thread for view models).
+    private readonly SynchronizationContext _context = SynchronizationContext.Current;
+    private bool _isActive;
+
+    public event EventHandler CanExecuteChanged;
+
+    public event EventHandler IsActiveChanged;
+
+    public bool IsActive
+    {
+        get => _isActive;
+        set
+        {
+            if (_isActive == value)
+                return;
+            _isActive = value;
+            IsActiveChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public void RaiseCanExecuteChanged()
+    {
+        var handler = CanExecuteChanged;
+        if (handler == null)
+            return;
+        if (_context != null && _context != SynchronizationContext.Current)
+            _context.Post(_ => handler(this, EventArgs.Empty), null);
+        else
+            handler(this, EventArgs.Empty);
+    }
+
+    bool ICommand.CanExecute(object parameter) => CanExecute(parameter);
+
+    void ICommand.Execute(object parameter) => Execute(parameter);
+
+    protected abstract bool CanExecute(object parameter);
+
+    protected abstract void Execute(object parameter);
+}
+
+public class DelegateCommand : DelegateCommandBase
+{
+    private readonly Action _execute;
+    private readonly Func<bool> _canExecute;
+
+    public DelegateCommand(Action execute, Func<bool> canExecute = null)
+    {
+        _execute = execute;
+        _canExecute = canExecute ?? (() => true);
+    }
+
+    public void Execute() => _execute();
+
+    public bool CanExecute() => _canExecute();
+
+    protected override void Execute(object parameter) => Execute();
+
+    protected override bool CanExecute(object parameter) => CanExecute();
+}
+
+public class DelegateCommand<T> : DelegateCommandBase
+{
+    private readonly Action<T> _execute;
+    private readonly Func<T, bool> _canExecute;
+
+    public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null)
+    {
+        _execute = execute;
+        _canExecute = canExecute ?? (_ => true);
+    }
+
+    public void Execute(T parameter) => _execute(parameter);
+
+    public bool CanExecute(T parameter) => _canExecute(parameter);
+
+    protected override void Execute(object parameter) => Execute((T)parameter);
+
+    protected override bool CanExecute(object parameter) => CanExecute((T)parameter);
+}
+
+/// <summary>
+/// One command that runs all its registered commands. It can execute when every command it would
+/// run can execute and there is at least one; with monitorCommandActivity an IActiveAware command
+/// takes part only while IsActive is true.
+/// </summary>
+public class CompositeCommand : ICommand
+{
+    private readonly bool _monitorCommandActivity;
+    private readonly List<ICommand> _commands = new();
+
+    public CompositeCommand(bool monitorCommandActivity = false)
+    {
+        _monitorCommandActivity = monitorCommandActivity;
+    }
+
+    public event EventHandler CanExecuteChanged;
+
+    public IList<ICommand> RegisteredCommands => _commands.ToList();
+
+    public virtual void RegisterCommand(ICommand command)
+    {
+        _commands.Add(command);
+        command.CanExecuteChanged += OnRegisteredCommandChanged;
+        if (_monitorCommandActivity && command is IActiveAware activeAware)
+            activeAware.IsActiveChanged += OnRegisteredCommandChanged;
+        OnRegisteredCommandChanged(this, EventArgs.Empty);
+    }
+
+    public virtual void UnregisterCommand(ICommand command)
+    {
+        if (!_commands.Remove(command))
+            return;
+        command.CanExecuteChanged -= OnRegisteredCommandChanged;
+        if (command is IActiveAware activeAware)
+            activeAware.IsActiveChanged -= OnRegisteredCommandChanged;
+        OnRegisteredCommandChanged(this, EventArgs.Empty);
+    }
+
+    public virtual bool CanExecute(object parameter)
+    {
+        bool any = false;
+        foreach (var command in RegisteredCommands.Where(ShouldExecute))
+        {
+            if (!command.CanExecute(parameter))
+                return false;
+            any = true;
+        }
+        return any;
+    }
+
+    public virtual void Execute(object parameter)
+    {
+        foreach (var command in RegisteredCommands.Where(ShouldExecute))
+        {
+            if (command.CanExecute(parameter))
+                command.Execute(parameter);
+        }
+    }
+
+    protected virtual bool ShouldExecute(ICommand command)
+        => !_monitorCommandActivity || command is not IActiveAware activeAware || activeAware.IsActive;
+
+    private void OnRegisteredCommandChanged(object sender, EventArgs e)
+        => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+}
