@@ -21,5 +21,25 @@ namespace ExpressConverter
         /// This section is for common options only
         /// </summary>
         public static readonly string SectionCommon = "COMMON";
+
+        /// <summary>
+        /// Options of a quick conversion run: the source and target directions (with the database
+        /// API and database chosen for an application), the source files and the result folder.
+        /// </summary>
+        public static readonly string Source = "SOURCE";
+
+        public static readonly string SourceApi = "SOURCE_API";
+
+        public static readonly string SourceDbms = "SOURCE_DBMS";
+
+        public static readonly string Target = "TARGET";
+
+        public static readonly string TargetApi = "TARGET_API";
+
+        public static readonly string TargetDbms = "TARGET_DBMS";
+
+        public static readonly string InputFiles = "INPUT_FILES";
+
+        public static readonly string OutputDir = "OUTPUT_DIR";
     }
 }

@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using ExpressConverter.ViewModels.Editor;
 
 namespace ExpressConverter.Views.Documents
 {
@@ -13,6 +15,11 @@ namespace ExpressConverter.Views.Documents
         public QuckConversionDocument()
         {
             InitializeComponent();
+        }
+
+        private void FilesViewerLeft_ActiveFileChanged(object sender, RoutedEventArgs e)
+        {
+            (FilesViewerLeft.DataContext as EditorFilesViewerViewModel)?.ApplicationCommands?.OnLeftPanelActiveFileChangedCmd.Execute(null);
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace ExpressConverter.ViewModels.Dialogs
+{
+    public class TargetSettingsDialogViewModel : DirectionSettingsDialogViewModel
+    {
+        public override string Title => "Target settings";
+    }
+}
