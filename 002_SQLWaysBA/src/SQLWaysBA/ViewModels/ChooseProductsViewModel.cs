@@ -28,8 +28,8 @@ namespace SQLWaysBA.ViewModels
             this.Product03Chosen = IsEnabledAssessmentWizard;
             this.Product05Chosen = IsEnabledExpressConverter;
 
-            // Force a goodnext upon launch
-            this.productsChosen = 1;
+            // Start the count from the products chosen upon launch
+            this.productsChosen = (Product01Chosen ? 1 : 0) + (Product02Chosen ? 1 : 0) + (Product03Chosen ? 1 : 0) + (Product05Chosen ? 1 : 0);
         }
 
         protected override void InitStrings()

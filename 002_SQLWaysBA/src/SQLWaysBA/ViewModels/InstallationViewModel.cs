@@ -39,9 +39,9 @@ namespace SQLWaysBA.ViewModels
 		{
 			get
 			{
-				// Next moves to the product choice page, and is allowed only once the licence has
-				// been accepted.
-				return this.nextCommand ?? (this.nextCommand = new RelayCommand(param => this.root.CurrentView = this.root.ChooseProductsView, param => this.LicenseAccepted));
+				// Next moves to the registration page for an Assessment bundle, else to the product
+				// choice page, and is allowed only once the licence has been accepted.
+				return this.nextCommand ?? (this.nextCommand = new RelayCommand(param => this.root.CurrentView = SQLWaysBootstrapper.Model.Assessment ? (object)this.root.RegistrationView : this.root.ChooseProductsView, param => this.LicenseAccepted));
 			}
 		}
 
