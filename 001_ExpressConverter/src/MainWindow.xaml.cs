@@ -1,7 +1,11 @@
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Imaging;
 
+using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Themes;
+
+using ExpressConverter.ViewModels;
 
 namespace ExpressConverter;
 
@@ -23,4 +27,14 @@ public partial class MainWindow : Window
     {
         Close();
     }
+
+    // The window's and the DockSite's events go to the shell view model's commands.
+    private void OnLoaded(object sender, RoutedEventArgs e)
+        => (DataContext as MainViewModel)?.WindowLoadedCommand.Execute(null);
+
+    private void OnClosing(object sender, CancelEventArgs e)
+        => (DataContext as MainViewModel)?.WindowClosingCommand.Execute(dockSite);
+
+    private void OnDockSiteWindowsClosing(object sender, DockingWindowsEventArgs e)
+        => (DataContext as MainViewModel)?.DockSiteWindowsClosingCmd.Execute(e);
 }

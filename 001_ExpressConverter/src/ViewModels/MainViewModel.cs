@@ -1,5 +1,3 @@
-using Prism.Events;
-using ExpressConverter.Events.Command;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,11 +7,7 @@ using System.Net.Sockets;
 using System.Windows;
 using System.Windows.Input;
 using ActiproSoftware.Windows.Controls.Docking;
-using ActiproSoftware.Windows.Shapes;
-using ExpressConverter.Commands;
 using ExpressConverter.Common;
-using ExpressConverter.Models.Quick;
-using ExpressConverter.Modules;
 using ExpressConverter.ViewModels.Common;
 using ExpressConverter.ViewModels.Dialogs;
 using ExpressConverter.ViewModels.Dialogs.License;
@@ -137,6 +131,7 @@ namespace ExpressConverter.ViewModels
         public ICommand WindowClosingCommand { get; private set; }
         public DelegateCommand OpenFilesCommand { get; private set; }
         public DelegateCommand SaveActiveFileCommand { get; private set; }
+        public ICommand OpenEditorDocumentCommand { get; private set; }
 
         private static string GetExecutablePath()
         {
@@ -223,6 +218,8 @@ namespace ExpressConverter.ViewModels
                 IsActive = true
             };
             var reg = regionManager.Regions[MainDockSitRegionName];
+            // Close, Open and Save depend on the active view, so they are re-queried whenever it changes.
+            reg.ActiveViews.CollectionChanged += (s, e) => { CloseCommand.RaiseCanExecuteChanged(); OpenFilesCommand.RaiseCanExecuteChanged(); SaveActiveFileCommand.RaiseCanExecuteChanged(); };
             reg.Add(doc);
             reg.Activate(doc);
 
@@ -268,10 +265,10 @@ namespace ExpressConverter.ViewModels
             WindowClosingCommand = new DelegateCommand<DockSite>(WindowClosing);
             DockSiteWindowsClosingCmd = new DelegateCommand<DockingWindowsEventArgs>(DockSiteWindowsClosing);
             // Open and Save share Close_CanExecute, so they are enabled only while the active view
-            // is a document, and only NewQuickConversionDocument and Close_Execute refresh that
-            // state.
+            // is a document; every change of the region's active views refreshes that state.
             OpenFilesCommand = new DelegateCommand(OpenFiles_Execute, Close_CanExecute);
             SaveActiveFileCommand = new DelegateCommand(SaveActiveFile_Execute, Close_CanExecute);
+            OpenEditorDocumentCommand = new DelegateCommand(OpenEditorDocument);
         }
 
         private void LicenseInfoClick()
@@ -316,6 +313,8 @@ namespace ExpressConverter.ViewModels
             // view when it is removed.
             activeRegion.Deactivate(closeView);
             activeRegion.Remove(closeView);
+            // As when its window closes: a quick conversion document also drops its handlers and viewers.
+            (closeView as QuickConversionDocumentViewModel)?.CloseDocument();
             CloseCommand?.RaiseCanExecuteChanged();
         }
 
@@ -336,6 +335,16 @@ namespace ExpressConverter.ViewModels
             };
             regionManager.Regions[MainDockSitRegionName].Add(doc);
             CloseCommand?.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// Opens one file in a single-file editor document.
+        /// </summary>
+        private void OpenEditorDocument()
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog();
+            if (dialog.ShowDialog() == true)
+                regionManager.Regions[MainDockSitRegionName].Add(new EditorDocumentViewModel(dialog.FileName) { IsActive = true });
         }
 
         private void ShowDialog()

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using ActiproSoftware.Windows.Controls.SyntaxEditor;
 using ActiproSoftware.Text;
+using ExpressConverter.ViewModels.Editor;
 
 namespace ExpressConverter.Views.Editor
 {
@@ -39,6 +40,14 @@ namespace ExpressConverter.Views.Editor
         {
             RoutedEventArgs args = new RoutedEventArgs(EditorFilesViewer.ActiveFileChangedEvent);
             RaiseEvent(args);
+        }
+
+        /// <summary>
+        /// Hands the shown document to the view model, which mirrors its modified flag.
+        /// </summary>
+        private void FilesTextEdtor_DocumentIsModifiedChanged(object sender, EventArgs e)
+        {
+            (DataContext as EditorFilesViewerViewModel)?.DocumentIsModifiedChangedCommand.Execute(FilesTextEdtor.Document);
         }
         #endregion
 
