@@ -55,7 +55,7 @@ namespace Burn
 
         public void GetPackageCount(out int pcPackages)
         {
-            pcPackages = packages.Count;
+            throw new NotImplementedException();
         }
 
         public int GetVariableNumeric(string wzVariable, out long pllValue)
@@ -189,6 +189,7 @@ namespace Burn
 
         public void CloseSplashScreen()
         {
+            throw new NotImplementedException();
         }
 
         /// <summary>Every package is absent: nothing is installed here.</summary>

@@ -182,7 +182,8 @@ namespace HTMLConverter
             private void WriteRun(string text)
             {
                 writer.WriteStartElement("Run", XamlNamespace);
-                writer.WriteAttributeString("Text", text);
+                // XAML reads a value opening with '{' as a markup extension; "{}" escapes it.
+                writer.WriteAttributeString("Text", text[0] == '{' ? "{}" + text : text);
                 writer.WriteEndElement();
             }
 

@@ -46,5 +46,11 @@ namespace SQLWaysBA.Tests
             Assert.DoesNotContain("alert", xaml.ToString());
             Assert.DoesNotContain("note", xaml.ToString());
         }
+
+        [Fact]
+        public void TextOpeningWithABraceIsNotAMarkupExtension()
+        {
+            Assert.Contains("Text=\"{}{Licensee} agrees\"", HtmlToXamlConverter.ConvertHtmlToXaml("<p>{Licensee} agrees</p>", false));
+        }
     }
 }
