@@ -4,27 +4,12 @@ using System.Windows.Input;
 
 namespace Prism.Commands;
 
-public abstract class DelegateCommandBase : ICommand, IActiveAware
+public abstract class DelegateCommandBase : ICommand
 {
     // Handlers are called on the context the command was made on (the UI thread for view models).
     private readonly SynchronizationContext _context = SynchronizationContext.Current;
-    private bool _isActive;
 
     public event EventHandler CanExecuteChanged;
-
-    public event EventHandler IsActiveChanged;
-
-    public bool IsActive
-    {
-        get => _isActive;
-        set
-        {
-            if (_isActive == value)
-                return;
-            _isActive = value;
-            IsActiveChanged?.Invoke(this, EventArgs.Empty);
-        }
-    }
 
     public void RaiseCanExecuteChanged()
     {
@@ -87,19 +72,12 @@ public class DelegateCommand<T> : DelegateCommandBase
 }
 
 /// <summary>
-/// One command that runs all its registered commands. It can execute when every command it would
-/// run can execute and there is at least one; with monitorCommandActivity an IActiveAware command
-/// takes part only while IsActive is true.
+/// One command that runs all its registered commands. It can execute when every registered command
+/// can execute and there is at least one.
 /// </summary>
 public class CompositeCommand : ICommand
 {
-    private readonly bool _monitorCommandActivity;
     private readonly List<ICommand> _commands = new();
-
-    public CompositeCommand(bool monitorCommandActivity = false)
-    {
-        _monitorCommandActivity = monitorCommandActivity;
-    }
 
     public event EventHandler CanExecuteChanged;
 
@@ -109,8 +87,6 @@ public class CompositeCommand : ICommand
     {
         _commands.Add(command);
         command.CanExecuteChanged += OnRegisteredCommandChanged;
-        if (_monitorCommandActivity && command is IActiveAware activeAware)
-            activeAware.IsActiveChanged += OnRegisteredCommandChanged;
         OnRegisteredCommandChanged(this, EventArgs.Empty);
     }
 
@@ -119,15 +95,13 @@ public class CompositeCommand : ICommand
         if (!_commands.Remove(command))
             return;
         command.CanExecuteChanged -= OnRegisteredCommandChanged;
-        if (command is IActiveAware activeAware)
-            activeAware.IsActiveChanged -= OnRegisteredCommandChanged;
         OnRegisteredCommandChanged(this, EventArgs.Empty);
     }
 
     public virtual bool CanExecute(object parameter)
     {
         bool any = false;
-        foreach (var command in RegisteredCommands.Where(ShouldExecute))
+        foreach (var command in RegisteredCommands)
         {
             if (!command.CanExecute(parameter))
                 return false;
@@ -138,15 +112,12 @@ public class CompositeCommand : ICommand
 
     public virtual void Execute(object parameter)
     {
-        foreach (var command in RegisteredCommands.Where(ShouldExecute))
+        foreach (var command in RegisteredCommands)
         {
             if (command.CanExecute(parameter))
                 command.Execute(parameter);
         }
     }
-
-    protected virtual bool ShouldExecute(ICommand command)
-        => !_monitorCommandActivity || command is not IActiveAware activeAware || activeAware.IsActive;
 
     private void OnRegisteredCommandChanged(object sender, EventArgs e)
         => CanExecuteChanged?.Invoke(this, EventArgs.Empty);

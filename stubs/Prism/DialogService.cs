@@ -21,13 +21,7 @@ public class DialogService : IDialogService
         _container = container;
     }
 
-    public void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback)
-        => Open(name, parameters, callback, false);
-
     public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback)
-        => Open(name, parameters, callback, true);
-
-    private void Open(string name, IDialogParameters parameters, Action<IDialogResult> callback, bool modal)
     {
         var view = (FrameworkElement)_container.Resolve<object>(name);
         var viewModel = _container.Resolve<IDialogAware>(name);
@@ -63,9 +57,6 @@ public class DialogService : IDialogService
         };
 
         viewModel.OnDialogOpened(parameters ?? new DialogParameters());
-        if (modal)
-            window.ShowDialog();
-        else
-            window.Show();
+        window.ShowDialog();
     }
 }

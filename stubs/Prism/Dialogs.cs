@@ -6,8 +6,6 @@ namespace Prism.Services.Dialogs;
 
 public interface IDialogService
 {
-    void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback);
-
     void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback);
 }
 
@@ -15,9 +13,6 @@ public static class IDialogServiceExtensions
 {
     public static void ShowDialog(this IDialogService dialogService, string name)
         => dialogService.ShowDialog(name, new DialogParameters(), null);
-
-    public static void ShowDialog(this IDialogService dialogService, string name, Action<IDialogResult> callback)
-        => dialogService.ShowDialog(name, new DialogParameters(), callback);
 }
 
 public interface IDialogParameters

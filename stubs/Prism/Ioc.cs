@@ -27,14 +27,8 @@ public static class ContainerExtensions
     public static T Resolve<T>(this IContainerProvider provider)
         => (T)provider.Resolve(typeof(T));
 
-    public static IContainerRegistry Register<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
-        => registry.Register(typeof(TFrom), typeof(TTo));
-
     public static IContainerRegistry RegisterSingleton<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
         => registry.RegisterSingleton(typeof(TFrom), typeof(TTo));
-
-    public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry registry)
-        => registry.RegisterSingleton(typeof(T), typeof(T));
 
     public static IContainerRegistry RegisterInstance<T>(this IContainerRegistry registry, T instance)
         => registry.RegisterInstance(typeof(T), instance);

@@ -118,10 +118,7 @@ public abstract class RegionAdapterBase<T> : IRegionAdapter where T : class
 {
     protected RegionAdapterBase(IRegionBehaviorFactory regionBehaviorFactory)
     {
-        RegionBehaviorFactory = regionBehaviorFactory;
     }
-
-    public IRegionBehaviorFactory RegionBehaviorFactory { get; }
 
     public IRegion Initialize(object regionTarget, string regionName)
     {

@@ -344,7 +344,7 @@ namespace ExpressConverter.ViewModels
         {
             var dialog = new Microsoft.Win32.OpenFileDialog();
             if (dialog.ShowDialog() == true)
-                regionManager.Regions[MainDockSitRegionName].Add(new EditorDocumentViewModel(dialog.FileName) { IsActive = true });
+                regionManager.Regions[MainDockSitRegionName].Add(new EditorDocumentViewModel(dialog.FileName) { Title = Path.GetFileName(dialog.FileName), IsActive = true });
         }
 
         private void ShowDialog()

@@ -26,7 +26,6 @@ public class ConversionTests : IDisposable
     private sealed class Dialogs : IDialogService
     {
         public readonly Dictionary<string, IDialogResult> Results = new();
-        public void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback) => callback(Results[name]);
         public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback) => callback(Results[name]);
     }
 

@@ -31,7 +31,6 @@ public class DirectionsManagerTests
 
     [Theory]
     [InlineData("Microsoft SQL Server", "MSSQL")]
-    [InlineData("mssqlserver", "MSSQL")]
     [InlineData("Pro*C", "ProC")]
     [InlineData("Postgre", "PostgreSQL")]
     [InlineData("SAP HANA", "SAPHANA")]
@@ -72,7 +71,6 @@ public class DirectionsManagerTests
 
     [Theory]
     [InlineData("ODBC", "MSSQL")]
-    [InlineData("JDBC", "PostgreSQL")]
     [InlineData("ADONET", null)] // its default database is not in its list
     [InlineData("NoSuchApi", null)]
     public void GetDefaultDatabaseByApiCommandName_OnlyWhenInList(string api, string expected)

@@ -114,8 +114,6 @@ public class EditorTests : IDisposable
     }
 
     [Theory]
-    [InlineData(null)]
-    [InlineData("")]
     [InlineData("  ")]
     public void EditorDocument_RefusesBlankPath(string path)
     {

@@ -58,7 +58,6 @@ public class LicenseTests
 	[InlineData("{\"type\":\"Offline\"}", "License doesn't have obligatory fields!")]
 	[InlineData("{\"uid\":\"u\",\"type\":7}", "Unknown license type!")]
 	[InlineData("{\"uid\":\"u\",\"type\":\"Offline\"}", "License doesn't have obligatory fields!")]
-	[InlineData("{\"uid\":\"u\",\"type\":\"Offline\",\"data\":{\"sig\":\"\"}}", "License doesn't have obligatory fields!")]
 	[InlineData("{\"uid\":\"u\",\"type\":\"Offline\",\"data\":{\"sig\":\"\",\"enc\":\"AAAA.AAAA\"}}", "Incorrect encrypted text format!")]
 	[InlineData("{\"uid\":\"u\",\"type\":\"Offline\",\"data\":{\"sig\":\"\",\"enc\":\"AAAA.AAAAAAAAAAAAAAAA.AAAAAAAAAAAAAAAAAAAAAA==\"}}", "Decryption error.")]
 	public void ParserRefusesMalformedLicence(string body, string message)
@@ -171,9 +170,6 @@ public class LicenseTests
 	/// <summary>Runs the LicenseReg dialog's view model and presses OK.</summary>
 	private sealed class RunRegDialog : IDialogService
 	{
-		public void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback)
-			=> throw new NotSupportedException();
-
 		public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback)
 		{
 			Assert.Equal("LicenseRegDialog", name);

@@ -112,14 +112,11 @@ public class DockSite : Control
         return arrangeBounds;
     }
 
-    /// <summary>Raises WindowsClosing; unless cancelled, removes the window and raises WindowsClosed.</summary>
+    /// <summary>Raises WindowsClosing, removes the window and raises WindowsClosed.</summary>
     internal void CloseWindow(DockingWindow window)
     {
         var windows = new List<DockingWindow> { window };
-        var closing = new DockingWindowsEventArgs(windows);
-        WindowsClosing?.Invoke(this, closing);
-        if (closing.Cancel)
-            return;
+        WindowsClosing?.Invoke(this, new DockingWindowsEventArgs(windows));
         Remove(window);
         WindowsClosed?.Invoke(this, new DockingWindowsEventArgs(windows));
     }

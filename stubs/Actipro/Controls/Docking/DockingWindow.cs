@@ -19,12 +19,10 @@ public class DockingWindowEventArgs(DockingWindow window) : EventArgs
     public DockingWindow Window { get; } = window;
 }
 
-/// <summary>The windows about to close (Cancel keeps them open) or just closed.</summary>
+/// <summary>The windows about to close or just closed.</summary>
 public class DockingWindowsEventArgs(IList<DockingWindow> windows) : EventArgs
 {
     public IList<DockingWindow> Windows { get; } = windows;
-
-    public bool Cancel { get; set; }
 }
 
 public abstract class DockingWindow : ContentControl
@@ -83,7 +81,7 @@ public abstract class DockingWindow : ContentControl
         base.OnPreviewMouseDown(e);
     }
 
-    /// <summary>Asks the site to close the window (its WindowsClosing handlers may cancel).</summary>
+    /// <summary>Asks the site to close the window.</summary>
     public void Close()
     {
         Site?.CloseWindow(this);
