@@ -13,6 +13,8 @@ namespace ExpressConverter.Tests;
 
 // MainViewModel's constructor builds WPF-typed commands, so the document gets an uninitialised one
 // carrying only the licence view model and the Output panel; the refusal path touches nothing else.
+// The licence check reads Documents, so these tests share the licence tests' temporary one.
+[Collection("License")]
 public class ConversionTests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory().FullName;
