@@ -33,8 +33,8 @@ namespace ExpressConverter
             = "Current license doesn't allow using {0}. For using {0} you need another license.\n" +
               "Please, request it from your business manager or contact us: {1}";
 
-        private static readonly string CHY_REG_CODE_PRODUCT_LICENSE_START_DATE = "The start date of the license is";
-        private static readonly string CHY_REG_CODE_PRODUCT_LICENSE_EXPIRED = "The product license has expired";
+        internal static readonly string CHY_REG_CODE_PRODUCT_LICENSE_START_DATE = "The start date of the license is";
+        internal static readonly string CHY_REG_CODE_PRODUCT_LICENSE_EXPIRED = "The product license has expired";
 
         public enum LicenseProductEdition
         {

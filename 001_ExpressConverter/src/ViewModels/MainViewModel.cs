@@ -219,7 +219,12 @@ namespace ExpressConverter.ViewModels
             };
             var reg = regionManager.Regions[MainDockSitRegionName];
             // Close, Open and Save depend on the active view, so they are re-queried whenever it changes.
-            reg.ActiveViews.CollectionChanged += (s, e) => { CloseCommand.RaiseCanExecuteChanged(); OpenFilesCommand.RaiseCanExecuteChanged(); SaveActiveFileCommand.RaiseCanExecuteChanged(); };
+            reg.ActiveViews.CollectionChanged += (s, e) =>
+            {
+                CloseCommand.RaiseCanExecuteChanged();
+                OpenFilesCommand.RaiseCanExecuteChanged();
+                SaveActiveFileCommand.RaiseCanExecuteChanged();
+            };
             reg.Add(doc);
             reg.Activate(doc);
 
@@ -286,8 +291,8 @@ namespace ExpressConverter.ViewModels
 
         private void SaveActiveFile_Execute()
         {
-            // First throws when the region has no active view; CanExecute normally prevents that,
-            // but only if it has been re-queried since the last change.
+            // First throws when the region has no active view; CanExecute prevents that, as every
+            // change of the region's active views re-queries it.
             var selActiveItem = regionManager.Regions[MainDockSitRegionName].ActiveViews.First();
             if (selActiveItem is QuickConversionDocumentViewModel)
             {

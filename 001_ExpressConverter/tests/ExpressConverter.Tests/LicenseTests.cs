@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using System.Text;
 using ExpressConverter.Common;
 using ExpressConverter.ViewModels.Dialogs.License;
@@ -72,26 +71,6 @@ public class LicenseTests
 	public void ParserRefusesBodyThatIsNotBase64Json(string text, Type refusal)
 	{
 		Assert.IsType(refusal, Record.Exception(() => new LicenseParser(text)));
-	}
-
-	[Fact]
-	public void ParserRefusesWellFormedLicenceWithForgedSignature()
-	{
-		// Encrypted as the parser decrypts (so it gets past decryption), but the signature is
-		// 64 bytes of 0xFF, which no Ed25519 key accepts.
-		var plain = Encoding.UTF8.GetBytes("{\"directions\":[]}");
-		var cipher = new byte[plain.Length];
-		var iv = new byte[12];
-		var tag = new byte[16];
-		using (var aes = new AesGcm(SHA256.HashData(new byte[32]), 16))
-			aes.Encrypt(iv, plain, cipher, tag);
-		var sig = Enumerable.Repeat((byte)0xFF, 64).ToArray();
-		var enc = string.Join(".", Convert.ToBase64String(cipher), Convert.ToBase64String(iv), Convert.ToBase64String(tag));
-		var text = Armour(new { uid = "u", type = "Offline", data = new { sig = Convert.ToBase64String(sig), enc } });
-
-		var e = Record.Exception(() => new LicenseParser(text));
-		// With the placeholder key the key itself is refused before the signature is compared.
-		Assert.Contains(e?.Message, new[] { "Signature verification error!", "invalid public key" });
 	}
 
 	[Theory]

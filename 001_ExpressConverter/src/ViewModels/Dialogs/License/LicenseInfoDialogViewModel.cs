@@ -32,7 +32,8 @@ namespace ExpressConverter.ViewModels.Dialogs.License
       public string Title => "License";
 
       /// <summary>
-      /// The accepted licence, or null while checking or when the parser refused it.
+      /// The accepted licence, or null while checking, when the parser refused it or when it is
+      /// empty or outside its period.
       /// </summary>
       public LicenseParser License { get; private set; }
 
@@ -66,8 +67,13 @@ namespace ExpressConverter.ViewModels.Dialogs.License
          {
             var license = new LicenseParser();
             var text = license.GetFormatLicenseText();
-            License = license;
-            LicenseText = text;
+            // An empty licence, or one outside its period, gives a status line instead of its text
+            // and is not kept, so it allows no direction.
+            var refused = text == null ||
+                              text.StartsWith(LicenseParser.CHY_REG_CODE_PRODUCT_LICENSE_START_DATE) ||
+                              text == LicenseParser.CHY_REG_CODE_PRODUCT_LICENSE_EXPIRED;
+            License = refused ? null : license;
+            LicenseText = text ?? "The license is empty";
          }
          catch (Exception e)
          {
