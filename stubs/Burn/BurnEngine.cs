@@ -19,11 +19,10 @@ namespace Burn
         const int S_OK = 0;
         const int E_MOREDATA = unchecked((int)0x800700EA);
         const int E_NOTFOUND = unchecked((int)0x80070490);
-        const int E_INVALIDDATA = unchecked((int)0x8007000D);
         // HRESULT_FROM_WIN32(ERROR_INSTALL_USEREXIT): what Burn reports when the BA cancels.
         const int E_USEREXIT = unchecked((int)0x80070642);
 
-        readonly Dictionary<string, object> variables = new Dictionary<string, object>();
+        readonly Dictionary<string, string> variables = new Dictionary<string, string>();
         readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         readonly ManualResetEvent quit = new ManualResetEvent(false);
         readonly IList<string> packages;
@@ -43,8 +42,8 @@ namespace Burn
         /// <summary>The BA the callbacks go to; the host sets it after creating the BA.</summary>
         public IBootstrapperApplication Application { get; set; }
 
-        /// <summary>The bundle's variables: string, long (numeric) or Version values.</summary>
-        public IDictionary<string, object> Variables { get { return variables; } }
+        /// <summary>The bundle's variables, as strings: the BA reads and writes string variables only.</summary>
+        public IDictionary<string, string> Variables { get { return variables; } }
 
         public int ExitCode { get; private set; }
 
@@ -60,11 +59,7 @@ namespace Burn
 
         public int GetVariableNumeric(string wzVariable, out long pllValue)
         {
-            pllValue = 0;
-            string text;
-            if (!TryGetText(wzVariable, out text))
-                return E_NOTFOUND;
-            return long.TryParse(text, out pllValue) ? S_OK : E_INVALIDDATA;
+            throw new NotImplementedException();
         }
 
         /// <summary>
@@ -88,15 +83,7 @@ namespace Burn
 
         public int GetVariableVersion(string wzVariable, out long pqwValue)
         {
-            pqwValue = 0;
-            string text;
-            Version version;
-            if (!TryGetText(wzVariable, out text))
-                return E_NOTFOUND;
-            if (!Version.TryParse(text, out version))
-                return E_INVALIDDATA;
-            pqwValue = ((long)version.Major << 48) | ((long)version.Minor << 32) | ((long)Math.Max(version.Build, 0) << 16) | (long)Math.Max(version.Revision, 0);
-            return S_OK;
+            throw new NotImplementedException();
         }
 
         /// <summary>
@@ -165,8 +152,7 @@ namespace Burn
 
         public void SetVariableNumeric(string wzVariable, long llValue)
         {
-            lock (variables)
-                variables[wzVariable] = llValue;
+            throw new NotImplementedException();
         }
 
         /// <summary>A null value unsets the variable.</summary>
@@ -183,8 +169,7 @@ namespace Burn
 
         public void SetVariableVersion(string wzVariable, long qwValue)
         {
-            lock (variables)
-                variables[wzVariable] = new Version((int)(qwValue >> 48 & 0xFFFF), (int)(qwValue >> 32 & 0xFFFF), (int)(qwValue >> 16 & 0xFFFF), (int)(qwValue & 0xFFFF));
+            throw new NotImplementedException();
         }
 
         public void CloseSplashScreen()
@@ -266,17 +251,8 @@ namespace Burn
 
         bool TryGetText(string name, out string text)
         {
-            object value;
             lock (variables)
-            {
-                if (!variables.TryGetValue(name, out value))
-                {
-                    text = null;
-                    return false;
-                }
-            }
-            text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-            return true;
+                return variables.TryGetValue(name, out text);
         }
     }
 }

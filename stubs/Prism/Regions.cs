@@ -126,17 +126,12 @@ public abstract class RegionAdapterBase<T> : IRegionAdapter where T : class
         var region = CreateRegion();
         region.Name = regionName;
         Adapt(region, target);
-        AttachBehaviors(region, target);
         return region;
     }
 
     protected abstract void Adapt(IRegion region, T regionTarget);
 
     protected abstract IRegion CreateRegion();
-
-    protected virtual void AttachBehaviors(IRegion region, T regionTarget)
-    {
-    }
 }
 
 /// <summary>Which adapter makes the region for a control type.</summary>

@@ -8,6 +8,7 @@ namespace FileDownloader
     /// <summary>
     /// Downloads one file at a time on a pool thread. When the cache holds the Uri with the same
     /// headers as the fresh response, the cached file is copied instead of reading the body.
+    /// A download that does not succeed leaves no partial file at the destination.
     /// </summary>
     public class FileDownloader : IFileDownloader
     {
@@ -97,7 +98,9 @@ namespace FileDownloader
                 copier.Completed += (sender, e) =>
                 {
                     Close(source, destination, response);
-                    if (e.State == CompletedState.Succeeded && downloadCache != null)
+                    if (e.State != CompletedState.Succeeded)
+                        File.Delete(path);
+                    else if (downloadCache != null)
                         downloadCache.Add(uri, path, headers);
                     OnCompleted(e.State, e.Error);
                 };
@@ -110,6 +113,7 @@ namespace FileDownloader
                 if (stop)
                 {
                     Close(source, destination, response);
+                    File.Delete(path);
                     OnCompleted(CompletedState.Canceled, null);
                     return;
                 }
@@ -118,6 +122,8 @@ namespace FileDownloader
             catch (Exception ex)
             {
                 Close(source, destination, response);
+                if (destination != null)
+                    File.Delete(path);
                 bool wasCanceled;
                 lock (sync)
                     wasCanceled = canceled;

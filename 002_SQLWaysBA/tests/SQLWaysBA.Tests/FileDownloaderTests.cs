@@ -117,6 +117,7 @@ namespace SQLWaysBA.Tests
             var progress = new List<long>();
             var result = Download(new DownloadCache(), path, "x.bin", progress, cancel: true);
             Assert.Equal(expected, result.State);
+            Assert.False(File.Exists(Path.Combine(dir, "x.bin")));
             if (expected == CompletedState.Failed)
                 Assert.IsAssignableFrom<WebException>(result.Error);
             else

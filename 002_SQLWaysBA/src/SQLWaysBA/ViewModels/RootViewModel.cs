@@ -240,7 +240,8 @@ namespace SQLWaysBA.ViewModels
 
 		/// <summary>
 		/// The payload is not beside the bundle: it is downloaded from the mirrors, then the engine
-		/// is told to look again. When no mirror has it, the engine's own answer stands.
+		/// is told to look again. When no mirror has it, the engine downloads it from the bundle's
+		/// own download source, if the payload has one; a cancel meanwhile ends as a user cancel.
 		/// </summary>
 		private void ResolveSource(object sender, ResolveSourceEventArgs e)
 		{
@@ -265,6 +266,15 @@ namespace SQLWaysBA.ViewModels
 					return;
 				}
 			}
+
+			if (this.Canceled)
+			{
+				e.Result = Result.Cancel;
+			}
+			else if (!string.IsNullOrEmpty(e.DownloadSource))
+			{
+				e.Result = Result.Download;
+			}
 		}
 
 		private void CacheVerifyComplete(object sender, CacheVerifyCompleteEventArgs e)
@@ -276,7 +286,7 @@ namespace SQLWaysBA.ViewModels
 			else if (this.cacheVerifyRetries < (int)Constants.CacheVerifyRetryCount)
 			{
 				this.cacheVerifyRetries++;
-				e.Result = Result.Retry;
+				e.Result = Result.TryAgain;
 			}
 		}
 
