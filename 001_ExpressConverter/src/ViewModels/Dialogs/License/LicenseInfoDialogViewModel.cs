@@ -70,8 +70,8 @@ namespace ExpressConverter.ViewModels.Dialogs.License
             // An empty licence, or one outside its period, gives a status line instead of its text
             // and is not kept, so it allows no direction.
             var refused = text == null ||
-                              text.StartsWith(LicenseParser.CHY_REG_CODE_PRODUCT_LICENSE_START_DATE) ||
-                              text == LicenseParser.CHY_REG_CODE_PRODUCT_LICENSE_EXPIRED;
+                          text.StartsWith(LicenseParser.CHY_REG_CODE_PRODUCT_LICENSE_START_DATE) ||
+                          text == LicenseParser.CHY_REG_CODE_PRODUCT_LICENSE_EXPIRED;
             License = refused ? null : license;
             LicenseText = text ?? "The license is empty";
          }
