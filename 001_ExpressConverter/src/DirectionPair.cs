@@ -27,9 +27,10 @@ namespace ExpressConverter
 
             public int GetHashCode(DirectionPair x)
             {
-                // Plain concatenation is case-sensitive while Equals ignores case, so pairs
-                // differing only in case can hash apart; a null Source or Target throws.
-                return (x.Source.VisibleName + x.Target.VisibleName).GetHashCode();
+                // Hashed with the comparer Equals uses, so pairs differing only in case share a
+                // hash; a null Source or Target throws.
+                return System.HashCode.Combine(Direction.Comparer.Instance.GetHashCode(x.Source),
+                                               Direction.Comparer.Instance.GetHashCode(x.Target));
             }
         }
     }

@@ -19,7 +19,7 @@ public class FileWatcher : IDisposable
 
 	private bool _isDisposed;
 
-	private readonly bool _isBusy;
+	private volatile bool _isBusy;
 
 	private FileInfo? _file;
 	#endregion
@@ -120,12 +120,14 @@ public class FileWatcher : IDisposable
 	#region Callbacks
 
 	/// <summary>
-	/// Runs on a thread-pool thread, so handlers are called off the UI thread.
+	/// Runs on a thread-pool thread, so handlers are called off the UI thread. A tick that comes
+	/// while the previous one is still busy is skipped.
 	/// </summary>
 	private void Timer_Callback(object? state)
 	{
-		if (_file is null)
+		if (_file is null || _isBusy)
 			return;
+		_isBusy = true;
 		try
 		{
 			// The previous poll's state is read before Refresh. At most one event is raised per
@@ -142,6 +144,10 @@ public class FileWatcher : IDisposable
 		}
 		catch (Exception)
 		{
+		}
+		finally
+		{
+			_isBusy = false;
 		}
 	}
 	#endregion

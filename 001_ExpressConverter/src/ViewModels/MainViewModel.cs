@@ -239,19 +239,21 @@ namespace ExpressConverter.ViewModels
         }
 
         /// <summary>
-        /// Only the first window in the closing batch is inspected, and First throws if the batch
-        /// is empty.
+        /// Each quick conversion document in the closing batch is closed.
         /// </summary>
         private void DockSiteWindowsClosing(DockingWindowsEventArgs e)
         {
-            QuickConversionDocumentViewModel document = null;
-            if (e.Windows.First().DataContext is QuickConversionDocumentViewModel)
+            foreach (var window in e.Windows)
             {
-                document = e.Windows.First().DataContext as QuickConversionDocumentViewModel;
-            }
-            if (document != null)
-            {
-                document.CloseDocument();
+                QuickConversionDocumentViewModel document = null;
+                if (window.DataContext is QuickConversionDocumentViewModel)
+                {
+                    document = window.DataContext as QuickConversionDocumentViewModel;
+                }
+                if (document != null)
+                {
+                    document.CloseDocument();
+                }
             }
         }
 

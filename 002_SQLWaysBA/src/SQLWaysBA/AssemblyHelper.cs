@@ -18,7 +18,8 @@ namespace SQLWaysBA
                 Assembly asm = Assembly.GetExecutingAssembly();
                 // A missing resource yields a null stream and the reader throws, which lands in
                 // the catch below.
-                doc.Load(new StreamReader(asm.GetManifestResourceStream(pathToFile)));
+                using (var reader = new StreamReader(asm.GetManifestResourceStream(pathToFile)))
+                    doc.Load(reader);
             }
             catch (Exception ex)
             {

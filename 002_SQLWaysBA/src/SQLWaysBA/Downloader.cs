@@ -38,11 +38,15 @@ namespace SQLWaysBA
             IFileDownloader.DownloadFileAsync(new Uri(uri), localSource);
             // Released by OnDownloadComplete, including after a cancel.
             waitHandle.WaitOne();
-            // Handlers are detached before Dispose so no late event reaches this instance.
-            IFileDownloader.DownloadProgressChanged -= OnDownloadProgress;
-            IFileDownloader.DownloadFileCompleted -= OnDownloadComplete;
-            IFileDownloader.Dispose();
-            IFileDownloader = null;
+            // Handlers are detached before Dispose so no late event reaches this instance; the
+            // lock keeps CancelDownload from using the downloader while it is disposed.
+            lock (this)
+            {
+                IFileDownloader.DownloadProgressChanged -= OnDownloadProgress;
+                IFileDownloader.DownloadFileCompleted -= OnDownloadComplete;
+                IFileDownloader.Dispose();
+                IFileDownloader = null;
+            }
             IDownloadCache.ClearCache();
         }
 

@@ -70,9 +70,11 @@ namespace SQLWaysBA
                 uint FORMAT_MESSAGE_ALLOCATE_BUFFER = 0x00000100;
                 uint FORMAT_MESSAGE_FROM_SYSTEM = 0x00001000;
                 uint FORMAT_MESSAGE_MAX_WIDTH_MASK = 0x000000FF;
+                uint FORMAT_MESSAGE_IGNORE_INSERTS = 0x00000200;
                 // ALLOCATE_BUFFER makes the system allocate the text, which LocalFree must
-                // release. MAX_WIDTH_MASK drops the message's line breaks.
-                uint dwFlags = FORMAT_MESSAGE_ALLOCATE_BUFFER | FORMAT_MESSAGE_FROM_SYSTEM | FORMAT_MESSAGE_MAX_WIDTH_MASK;
+                // release. MAX_WIDTH_MASK drops the message's line breaks. IGNORE_INSERTS keeps
+                // placeholders such as %1 as they are, since no arguments are given.
+                uint dwFlags = FORMAT_MESSAGE_ALLOCATE_BUFFER | FORMAT_MESSAGE_FROM_SYSTEM | FORMAT_MESSAGE_MAX_WIDTH_MASK | FORMAT_MESSAGE_IGNORE_INSERTS;
                 IntPtr lpBuffer = IntPtr.Zero;
                 // Language id 0 lets the system choose the message language.
                 uint dwChars = FormatMessage(

@@ -39,8 +39,11 @@ namespace SQLWaysBA
 
             catch (Exception e)
             {
-                // Exceptions are only logged, and execution continues to the dispatcher loop.
+                // Logged, then the engine is told to quit with the error at once, since nothing
+                // would shut the dispatcher loop down (and the model may not exist).
                 Engine.Log(LogLevel.Verbose, new System.Text.StringBuilder(1000).AppendLine(e.Source).AppendLine(e.Message).AppendLine(e.StackTrace).ToString());  
+                Engine.Quit(e.HResult);
+                return;
             }
             
             // Blocks until the dispatcher is shut down. Only after that is the engine told to

@@ -15,14 +15,15 @@ namespace SQLWaysBA.Tests
         public void ProgressPageFollowsCacheAndExecuteThenAnswersCancel()
         {
             var page = Ba.Root.ProgressViewModel;
+            Ba.App.OnPlanBegin(2);
             Assert.Equal(Result.Ok, Ba.App.OnCacheAcquireProgress("SQLWays_x64", "msi", 5 << 20, 10 << 20, 40));
-            Assert.Equal(40, page.Progress);
+            Assert.Equal(20, page.Progress);
             Assert.StartsWith("Downloading: SQLWays_x64  ( 5", page.DownloadProgressMessage);
             Assert.Equal(Result.Ok, Ba.App.OnExecutePackageBegin("SQLWays_x64", true));
             Assert.Equal("SQLWays x64", page.PackageName);
             Assert.Equal(Result.Ok, Ba.App.OnExecuteProgress("SQLWays_x64", 30, 70));
             Assert.Equal(30, page.PackageProgress);
-            Assert.Equal(40, page.Progress);
+            Assert.Equal(55, page.Progress);
 
             Ba.Root.Canceled = true;
             try

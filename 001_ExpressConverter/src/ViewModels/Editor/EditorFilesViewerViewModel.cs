@@ -160,8 +160,10 @@ namespace ExpressConverter.ViewModels.Editor
                     ActiveFile.Save();
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                // The file stays modified and the user is told that it was not saved.
+                System.Windows.MessageBox.Show(e.Message, "Save", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
             }
         }
 

@@ -182,36 +182,42 @@ namespace ExpressConverter.ViewModels.Editor
             // event and reload the document.
             FileWatcher?.Stop();
 
-            if (File.Exists(filepath))
+            try
             {
-                // A read-only file cannot be opened for writing, so the attribute is cleared
-                // first.
-                FileSystemUtils.RemoveFileReadOnly(filepath);
-            }
+                if (File.Exists(filepath))
+                {
+                    // A read-only file cannot be opened for writing, so the attribute is cleared
+                    // first.
+                    FileSystemUtils.RemoveFileReadOnly(filepath);
+                }
 
-            // Create the directory if needed
-            string directory = Path.GetDirectoryName(filepath);
-            if (directory != null && !Directory.Exists(directory))
+                // Create the directory if needed
+                string directory = Path.GetDirectoryName(filepath);
+                if (directory != null && !Directory.Exists(directory))
+                {
+                    Directory.CreateDirectory(directory);
+                }
+
+                // FileMode.Create truncates an existing file, so the whole text replaces the old
+                // content.
+                using (var stream = File.Open(filepath, FileMode.Create, FileAccess.Write))
+                using (var fileWriter = new StreamWriter(stream, Encoding.Default))
+                {
+                    fileWriter.Write(Text);
+                }
+
+                IsPhysicalFileExist = true;
+
+                if (TextSource != null)
+                {
+                    TextSource.IsModified = false;
+                }
+            }
+            finally
             {
-                Directory.CreateDirectory(directory);
+                // Restarted after a failed write too, so later changes are still seen.
+                FileWatcher?.Start();
             }
-
-            // FileMode.Create truncates an existing file, so the whole text replaces the old
-            // content.
-            using (var stream = File.Open(filepath, FileMode.Create, FileAccess.Write))
-            using (var fileWriter = new StreamWriter(stream, Encoding.Default))
-            {
-                fileWriter.Write(Text);
-            }
-
-            IsPhysicalFileExist = true;
-
-            if (TextSource != null)
-            {
-                TextSource.IsModified = false;
-            }
-
-            FileWatcher?.Start();
         }
 
         private void OpenFile(string filepath)
@@ -339,7 +345,7 @@ namespace ExpressConverter.ViewModels.Editor
         {
             // The name must match the embedded resource exactly; a missing resource leaves the
             // current language in place.
-            var stream = System.Reflection.Assembly.GetExecutingAssembly().
+            using var stream = System.Reflection.Assembly.GetExecutingAssembly().
                 GetManifestResourceStream($"ExpressConverter.Resources.Languages.{filename}");
             if (stream is null) return;
             var lang = new SyntaxLanguageDefinitionSerializer().LoadFromStream(stream);

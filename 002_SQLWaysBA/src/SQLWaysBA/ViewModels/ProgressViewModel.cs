@@ -279,9 +279,9 @@ namespace SQLWaysBA.ViewModels
 
 				cacheProgress = e.OverallPercentage;
 
-				// The overall bar shows the engine's cache percentage while packages are being
-				// acquired.
-				Progress = e.OverallPercentage;
+				// The overall bar combines the cache and execute percentages over the planned
+				// phases.
+				Progress = (cacheProgress + executeProgress) / progressPhases;
 
 				e.Result = root.Canceled ? Result.Cancel : Result.Ok;
 			}
@@ -341,9 +341,9 @@ namespace SQLWaysBA.ViewModels
 			lock (this)
 			{
 				executeProgress = e.OverallPercentage;
+				Progress = (cacheProgress + executeProgress) / progressPhases;
 
-                // The per-package percentage drives PackageProgress, while the overall Progress
-                // keeps the cache value.
+                // The per-package percentage drives PackageProgress.
                 PackageProgress = e.ProgressPercentage;
 
 				// In embedded mode the parent process receives this package's percentage together
@@ -374,10 +374,12 @@ namespace SQLWaysBA.ViewModels
 				DownloadProgressMessage = string.Format(GetTranslation("CacheAcquiringText"), root.DownloadedPackage, currentSize, totalSize);
 				PackageMessage = DownloadProgressMessage;
 
-				// If TotalBytesToReceive is zero, the double division gives NaN or infinity, and
-				// the cast to int yields an undefined value.
-				cacheProgress = (int) (100*currentSize/totalSize);
-				Progress = (int) (100*currentSize/totalSize);
+				// An unknown size (zero or less) leaves the percentages as they are.
+				if (totalSize > 0)
+				{
+					cacheProgress = (int) (100*currentSize/totalSize);
+					Progress = (int) (100*currentSize/totalSize);
+				}
 
 				// Cancellation here stops the file downloader directly, because this download is
 				// not driven by an engine callback that could return Result.Cancel.
@@ -405,7 +407,7 @@ namespace SQLWaysBA.ViewModels
 			{
 				cacheProgress = 100;
 
-				Progress = cacheProgress;
+				Progress = (cacheProgress + executeProgress) / progressPhases;
 			}
 		}
 		private void ApplyComplete(object sender, ApplyCompleteEventArgs e)
