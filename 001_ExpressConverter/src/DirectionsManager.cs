@@ -189,15 +189,15 @@ namespace ExpressConverter
             if (stream != null)
             {
                 xmlDocument.Load(stream);
-                var nodeXml = xmlDocument.ChildNodes[1];
+                var databaseApiNode = xmlDocument.ChildNodes[1];
 
-                if (nodeXml != null)
+                if (databaseApiNode != null)
                 {
                     // The API file is expected to hold three sections in this order: the API list,
                     // direction-to-API links, and API-to-database links.
-                    ParseFirstChildNodeChild(nodeXml.ChildNodes[0]);
-                    ParseSecondChildNodeChild(nodeXml.ChildNodes[1]);
-                    ParseThirdChildNodeChild(nodeXml.ChildNodes[2]);
+                    ParseApisNode(databaseApiNode.ChildNodes[0]);
+                    ParseDirectionApisNode(databaseApiNode.ChildNodes[1]);
+                    ParseApiDatabasesNode(databaseApiNode.ChildNodes[2]);
                 }
             }
         }
@@ -205,14 +205,14 @@ namespace ExpressConverter
         /// <summary>
         /// Registers each database API by visible name; the first entry wins on duplicates.
         /// </summary>
-        private static void ParseFirstChildNodeChild(XmlNode firstChildNodeChild)
+        private static void ParseApisNode(XmlNode apisNode)
         {
-            if (firstChildNodeChild == null)
+            if (apisNode == null)
             {
                 return;
             }
 
-            foreach (XmlNode subChildNode in firstChildNodeChild)
+            foreach (XmlNode subChildNode in apisNode)
             {
                 if (!(subChildNode is XmlElement))
                 {
@@ -233,14 +233,14 @@ namespace ExpressConverter
         /// Links a direction command name to its database APIs; this must run after the API list is
         /// parsed or every lookup returns null.
         /// </summary>
-        private static void ParseSecondChildNodeChild(XmlNode secondChildNodeChild)
+        private static void ParseDirectionApisNode(XmlNode directionApisNode)
         {
-            if (secondChildNodeChild == null)
+            if (directionApisNode == null)
             {
                 return;
             }
 
-            foreach (XmlNode subChildNode in secondChildNodeChild)
+            foreach (XmlNode subChildNode in directionApisNode)
             {
                 if (!(subChildNode is XmlElement))
                 {
@@ -278,14 +278,14 @@ namespace ExpressConverter
             return apiList;
         }
 
-        private static void ParseThirdChildNodeChild(XmlNode thirdChildNodeChild)
+        private static void ParseApiDatabasesNode(XmlNode apiDatabasesNode)
         {
-            if (thirdChildNodeChild == null)
+            if (apiDatabasesNode == null)
             {
                 return;
             }
 
-            foreach (XmlNode subChildNode in thirdChildNodeChild)
+            foreach (XmlNode subChildNode in apiDatabasesNode)
             {
                 if (!(subChildNode is XmlElement))
                 {
