@@ -62,7 +62,7 @@ namespace ExpressConverter.ViewModels
             @"..\";
 
 
-        public const string MainDockSitRegionName = "MainRegion";
+        public const string MainDockSiteRegionName = "MainRegion";
 
         public LicenseInfoDialogViewModel LicenseInfoDialog { get; set; }
 
@@ -217,7 +217,7 @@ namespace ExpressConverter.ViewModels
             {
                 IsActive = true
             };
-            var reg = regionManager.Regions[MainDockSitRegionName];
+            var reg = regionManager.Regions[MainDockSiteRegionName];
             // Close, Open and Save depend on the active view, so they are re-queried whenever it changes.
             reg.ActiveViews.CollectionChanged += (s, e) =>
             {
@@ -295,7 +295,7 @@ namespace ExpressConverter.ViewModels
         {
             // First throws when the region has no active view; CanExecute prevents that, as every
             // change of the region's active views re-queries it.
-            var selActiveItem = regionManager.Regions[MainDockSitRegionName].ActiveViews.First();
+            var selActiveItem = regionManager.Regions[MainDockSiteRegionName].ActiveViews.First();
             if (selActiveItem is QuickConversionDocumentViewModel)
             {
                 (selActiveItem as QuickConversionDocumentViewModel)?.SourceFiles?.Save();
@@ -305,7 +305,7 @@ namespace ExpressConverter.ViewModels
 
         private void OpenFiles_Execute()
         {
-            var selActiveItem = regionManager.Regions[MainDockSitRegionName].ActiveViews.First();
+            var selActiveItem = regionManager.Regions[MainDockSiteRegionName].ActiveViews.First();
             if (selActiveItem is QuickConversionDocumentViewModel)
             {
                 (selActiveItem as QuickConversionDocumentViewModel)?.OpenFilesCmd?.Execute();
@@ -314,7 +314,7 @@ namespace ExpressConverter.ViewModels
 
         private void Close_Execute()
         {
-            var activeRegion = regionManager.Regions[MainDockSitRegionName];
+            var activeRegion = regionManager.Regions[MainDockSiteRegionName];
             var closeView = activeRegion.ActiveViews.First();
             // Deactivate runs before Remove so the region's active-view list no longer holds the
             // view when it is removed.
@@ -327,7 +327,7 @@ namespace ExpressConverter.ViewModels
 
         private bool Close_CanExecute()
         {
-            var activeRegion = regionManager.Regions[MainDockSitRegionName];
+            var activeRegion = regionManager.Regions[MainDockSiteRegionName];
             // Any is checked first, so First cannot throw here when no view is active.
             return activeRegion.ActiveViews.Any() && (activeRegion.ActiveViews.First() is DocumentItemViewModel);
         }
@@ -340,7 +340,7 @@ namespace ExpressConverter.ViewModels
             {
                 IsActive = true
             };
-            regionManager.Regions[MainDockSitRegionName].Add(doc);
+            regionManager.Regions[MainDockSiteRegionName].Add(doc);
             CloseCommand?.RaiseCanExecuteChanged();
         }
 
@@ -351,7 +351,7 @@ namespace ExpressConverter.ViewModels
         {
             var dialog = new Microsoft.Win32.OpenFileDialog();
             if (dialog.ShowDialog() == true)
-                regionManager.Regions[MainDockSitRegionName].Add(new EditorDocumentViewModel(dialog.FileName) { Title = Path.GetFileName(dialog.FileName), IsActive = true });
+                regionManager.Regions[MainDockSiteRegionName].Add(new EditorDocumentViewModel(dialog.FileName) { Title = Path.GetFileName(dialog.FileName), IsActive = true });
         }
 
         private void ShowDialog()
@@ -369,7 +369,7 @@ namespace ExpressConverter.ViewModels
                 return;
 
             var viewModel = container.Resolve(viewModelType);
-            var reg = regionManager.Regions[MainDockSitRegionName];
+            var reg = regionManager.Regions[MainDockSiteRegionName];
 
             if (!reg.Views.Contains(viewModel))
                 reg.Add(viewModel);

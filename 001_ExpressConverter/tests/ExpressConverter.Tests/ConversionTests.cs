@@ -33,7 +33,7 @@ public class ConversionTests : IDisposable
 
     private sealed class Regions : IRegionManager, IRegionCollection
     {
-        public readonly Region Main = new() { Name = MainViewModel.MainDockSitRegionName };
+        public readonly Region Main = new() { Name = MainViewModel.MainDockSiteRegionName };
         IRegionCollection IRegionManager.Regions => this;
         public IRegion this[string regionName] => Main;
         public bool ContainsRegionWithName(string regionName) => true;

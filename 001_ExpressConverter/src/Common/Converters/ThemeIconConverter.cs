@@ -42,9 +42,9 @@ namespace ExpressConverter.Common.Converters
       private double LuminosityInversionThreshold { get; set; } = 0.5;
 
       /// <summary>
-      /// Provides access to application specific Holo Color.
+      /// Provides access to application specific halo colour.
       /// </summary>
-      private Color HoloColor { get; set; } = Color.FromRgb(0xF6, 0xF6, 0xF6);
+      private Color HaloColor { get; set; } = Color.FromRgb(0xF6, 0xF6, 0xF6);
 
       #region IMultiValueConverter Implementation
       /// <summary>
@@ -94,12 +94,12 @@ namespace ExpressConverter.Common.Converters
          {
             // Bitmaps are recoloured directly against the container background; only vector
             // drawings need rasterizing first.
-            return ColorInversion.Convert(bitmapImage, HoloColor, background.Color, LuminosityInversionThreshold);
+            return ColorInversion.Convert(bitmapImage, HaloColor, background.Color, LuminosityInversionThreshold);
          }
 
          if (sourceImage is DrawingImage drawingImage)
          {
-            return ColorInversion.Convert(Rasterize(drawingImage), HoloColor, background.Color, LuminosityInversionThreshold);
+            return ColorInversion.Convert(Rasterize(drawingImage), HaloColor, background.Color, LuminosityInversionThreshold);
          }
 
          // Sources that are neither bitmaps nor drawings, and resource keys that resolve to

@@ -45,16 +45,16 @@ namespace ExpressConverter.Views.Editor
         /// <summary>
         /// Hands the shown document to the view model, which mirrors its modified flag.
         /// </summary>
-        private void FilesTextEdtor_DocumentIsModifiedChanged(object sender, EventArgs e)
+        private void FilesTextEditor_DocumentIsModifiedChanged(object sender, EventArgs e)
         {
-            (DataContext as EditorFilesViewerViewModel)?.DocumentIsModifiedChangedCommand.Execute(FilesTextEdtor.Document);
+            (DataContext as EditorFilesViewerViewModel)?.DocumentIsModifiedChangedCommand.Execute(FilesTextEditor.Document);
         }
         #endregion
 
         #region EditingCommands
         private void Undo_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            FilesTextEdtor.Document.UndoHistory.Undo();
+            FilesTextEditor.Document.UndoHistory.Undo();
         }
 
         /// <summary>
@@ -62,17 +62,17 @@ namespace ExpressConverter.Views.Editor
         /// </summary>
         private void Undo_CanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
-            args.CanExecute = FilesTextEdtor.Document.UndoHistory.CanUndo;
+            args.CanExecute = FilesTextEditor.Document.UndoHistory.CanUndo;
         }
 
         private void Redo_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            FilesTextEdtor.Document.UndoHistory.Redo();
+            FilesTextEditor.Document.UndoHistory.Redo();
         }
 
         private void Redo_CanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
-            args.CanExecute = FilesTextEdtor.Document.UndoHistory.CanRedo;
+            args.CanExecute = FilesTextEditor.Document.UndoHistory.CanRedo;
         }
 
         /// <summary>
@@ -81,22 +81,22 @@ namespace ExpressConverter.Views.Editor
         /// </summary>
         private void Cut_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            FilesTextEdtor.ActiveView.CutToClipboard();
+            FilesTextEditor.ActiveView.CutToClipboard();
         }
 
         private void Copy_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            FilesTextEdtor.ActiveView.CopyToClipboard();
+            FilesTextEditor.ActiveView.CopyToClipboard();
         }
 
         private void Paste_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            FilesTextEdtor.ActiveView.PasteFromClipboard();
+            FilesTextEditor.ActiveView.PasteFromClipboard();
         }
 
         private void SelectAll_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            FilesTextEdtor.ActiveView.Selection.SelectAll();
+            FilesTextEditor.ActiveView.Selection.SelectAll();
         }
         #endregion
     }

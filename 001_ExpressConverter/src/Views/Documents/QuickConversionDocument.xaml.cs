@@ -5,14 +5,14 @@ using ExpressConverter.ViewModels.Editor;
 namespace ExpressConverter.Views.Documents
 {
     /// <summary>
-    /// Interaction logic for QuckConversionDocument.xaml
+    /// Interaction logic for QuickConversionDocument.xaml
     /// </summary>
-    public partial class QuckConversionDocument : UserControl
+    public partial class QuickConversionDocument : UserControl
     {
         /// <summary>
         /// Two viewers in equal-width columns; each raises its own ActiveFileChanged.
         /// </summary>
-        public QuckConversionDocument()
+        public QuickConversionDocument()
         {
             InitializeComponent();
         }
