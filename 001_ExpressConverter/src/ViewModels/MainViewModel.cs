@@ -229,7 +229,7 @@ namespace ExpressConverter.ViewModels
             reg.Activate(doc);
 
             // OutputWindow stays null until the window has loaded.
-            OutputWindow = (OutputPanelWindowViewModel)container.Resolve(typeof(OutputPanelWindowViewModel));
+            OutputWindow = container.Resolve<OutputPanelWindowViewModel>();
         }
 
         private void WindowClosing(DockSite sender)
@@ -245,15 +245,7 @@ namespace ExpressConverter.ViewModels
         {
             foreach (var window in e.Windows)
             {
-                QuickConversionDocumentViewModel document = null;
-                if (window.DataContext is QuickConversionDocumentViewModel)
-                {
-                    document = window.DataContext as QuickConversionDocumentViewModel;
-                }
-                if (document != null)
-                {
-                    document.CloseDocument();
-                }
+                (window.DataContext as QuickConversionDocumentViewModel)?.CloseDocument();
             }
         }
 
@@ -262,7 +254,6 @@ namespace ExpressConverter.ViewModels
             ActivateOutputPanelCommand = new DelegateCommand<object>(param =>
             {
                 ActivateView((Type)param);
-                return;
             });
             ShowDialogCommand = new DelegateCommand(ShowDialog);
             NewQuickConversionCommand = new DelegateCommand(NewQuickConversionDocument);
@@ -296,19 +287,19 @@ namespace ExpressConverter.ViewModels
             // First throws when the region has no active view; CanExecute prevents that, as every
             // change of the region's active views re-queries it.
             var selActiveItem = regionManager.Regions[MainDockSiteRegionName].ActiveViews.First();
-            if (selActiveItem is QuickConversionDocumentViewModel)
+            if (selActiveItem is QuickConversionDocumentViewModel document)
             {
-                (selActiveItem as QuickConversionDocumentViewModel)?.SourceFiles?.Save();
-                (selActiveItem as QuickConversionDocumentViewModel)?.ResultFiles?.Save();
+                document.SourceFiles?.Save();
+                document.ResultFiles?.Save();
             }
         }
 
         private void OpenFiles_Execute()
         {
             var selActiveItem = regionManager.Regions[MainDockSiteRegionName].ActiveViews.First();
-            if (selActiveItem is QuickConversionDocumentViewModel)
+            if (selActiveItem is QuickConversionDocumentViewModel document)
             {
-                (selActiveItem as QuickConversionDocumentViewModel)?.OpenFilesCmd?.Execute();
+                document.OpenFilesCmd?.Execute();
             }
         }
 
