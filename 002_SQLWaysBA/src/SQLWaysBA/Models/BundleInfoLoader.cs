@@ -20,8 +20,7 @@
 			using (FileStream fs = new FileStream(path, FileMode.Open))
 			{
 				XmlReader reader = XmlReader.Create(fs);
-				BundleInfo i = (BundleInfo)serializer.Deserialize(reader);
-				return i;
+				return (BundleInfo)serializer.Deserialize(reader);
 			}
 		}
 	}
