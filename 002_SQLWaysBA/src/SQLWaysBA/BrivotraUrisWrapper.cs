@@ -23,11 +23,11 @@ namespace SQLWaysBA
             // Get the country uris file
             XmlDocument doc = AssemblyHelper.LoadXmlFile("SQLWaysBA.Resources.Uris.uris.xml");
             // Search the country uri list by the defined country
-            XmlNode node = FindNodeFithAttribute(doc, "Countries/Country", "name", UsedCountry);
+            XmlNode node = FindNodeWithAttribute(doc, "Countries/Country", "name", UsedCountry);
             // Falls back to the DEFAULT entry when no entry matches the chosen country.
             if (node == null)
             {
-                node = FindNodeFithAttribute(doc, "Countries/Country", "name", "DEFAULT");
+                node = FindNodeWithAttribute(doc, "Countries/Country", "name", "DEFAULT");
             }
             if (node != null)
             {
@@ -47,7 +47,7 @@ namespace SQLWaysBA
         {
             string continent = "DEFAULT";
             // Search the continent by the country name
-            XmlNode node = FindNodeFithAttribute(AssemblyHelper.LoadXmlFile("SQLWaysBA.Resources.Uris.countries.xml"),
+            XmlNode node = FindNodeWithAttribute(AssemblyHelper.LoadXmlFile("SQLWaysBA.Resources.Uris.countries.xml"),
                 "Countries/Country", "iso3", iso3country);
             if (node != null && node.Attributes["continent"] != null)
             {
@@ -60,7 +60,7 @@ namespace SQLWaysBA
         /// Returns the first node whose attribute exactly matches, with a case-sensitive
         /// comparison, or null when none does.
         /// </summary>
-        static XmlNode FindNodeFithAttribute(XmlDocument doc, string path, string attributeName, string attributeVal)
+        static XmlNode FindNodeWithAttribute(XmlDocument doc, string path, string attributeName, string attributeVal)
         {
             foreach (XmlNode node in doc.SelectNodes(path))
             {

@@ -63,7 +63,7 @@ namespace SQLWaysBA
             // and it uses localized text.
             if (errorCode == E_MBAHOST_NET452_ON_WIN7RTM)
             {
-                msg = LocalizationManager.Insatance.GetLocalizedText("NET452WIN7RTMErrorMessageText", locale);
+                msg = LocalizationManager.Instance.GetLocalizedText("NET452WIN7RTMErrorMessageText", locale);
             }
             else
             {

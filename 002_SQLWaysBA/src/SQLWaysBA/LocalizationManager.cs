@@ -22,11 +22,11 @@ namespace SQLWaysBA
         {
             defaultLanguage = "en";
             dictionaries = new Dictionary<string, Dictionary<string, string>>();
-            // The lists are loaded on first access to Insatance and are never reloaded.
+            // The lists are loaded on first access to Instance and are never reloaded.
             LoadData();
         }
 
-        public static LocalizationManager Insatance
+        public static LocalizationManager Instance
         {
             get { return instance; }
         }

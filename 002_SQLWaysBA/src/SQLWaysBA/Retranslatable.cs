@@ -29,7 +29,7 @@ namespace SQLWaysBA
                 // An empty language means the UI culture at the time of the call.
                 lang = CultureInfo.CurrentUICulture.Name;
             }
-            texts[textName] = LocalizationManager.Insatance.GetLocalizedText(textName, lang);
+            texts[textName] = LocalizationManager.Instance.GetLocalizedText(textName, lang);
         }
 
         protected string GetTranslation(string textName)

@@ -47,8 +47,8 @@ namespace SQLWaysBA.Tests
         public void TextsFallBackToLanguageThenEnglish(string culture)
         {
             Assert.NotNull(Ba.Model);
-            Assert.Equal("Next", LocalizationManager.Insatance.GetLocalizedText("NextButtonText", culture));
-            Assert.Equal("", LocalizationManager.Insatance.GetLocalizedText("NoSuchText", culture));
+            Assert.Equal("Next", LocalizationManager.Instance.GetLocalizedText("NextButtonText", culture));
+            Assert.Equal("", LocalizationManager.Instance.GetLocalizedText("NoSuchText", culture));
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace SQLWaysBA.ViewModels
     {
         IncorrectError = 0,
         CacheAcquireError = 0x80070002,
-        DonloadUrLError = 0x80072EFE,
+        DownloadUrlError = 0x80072EFE,
         UnsupportedProcessor = 0x80070661,
     }
 

@@ -39,20 +39,20 @@ namespace SQLWaysBA.ViewModels
 		private ICommand _cancelCommand;
 		private readonly RootViewModel root;
 
-		public ProgressViewModel(RootViewModel rootMyViewModel)
+		public ProgressViewModel(RootViewModel root)
 		{                  
             // Translations are registered before BuildStrings runs, because BuildStrings formats
             // the subtitle through GetTranslation.
             InitStrings();
             
-			this.root = rootMyViewModel;
+			this.root = root;
 
 			executingPackageOrderIndex = new Dictionary<string, int>();
 
 			BuildStrings();
 			// Any property change on the root rebuilds the subtitle, so the text follows a change
 			// of planned action.
-			root.PropertyChanged += MainWindowViewModel_PropertyChanged;
+			root.PropertyChanged += RootPropertyChanged;
 			totalSize = currentSize = 0;
 
 			// These engine events are only ever added, never removed, so this instance stays alive
@@ -215,7 +215,7 @@ namespace SQLWaysBA.ViewModels
 			get { return CancelCommand.CanExecute(this); }
 		}
 
-		void MainWindowViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		void RootPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			BuildStrings();
 		}
