@@ -13,7 +13,7 @@ namespace ExpressConverter
 
         public static readonly string OdbcUser = "ODBC_USER";
 
-        public static readonly string OdbcP = "ODBC_PWD";
+        public static readonly string OdbcPwd = "ODBC_PWD";
 
 
         /// <summary>
