@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace ExpressConverter
 {
     /// <summary>
-    /// Describes database or application that is able to skribe the soucre code in connection to another database or application
+    /// Describes database or application that is able to describe the source code in connection to another database or application
     /// </summary>
     public class Direction
     {

@@ -94,7 +94,7 @@ namespace ExpressConverter
         }
 
         /// <summary>
-        /// Perse applications section of Directions.xml document
+        /// Parse applications section of Directions.xml document
         /// and fill directions collection
         /// </summary>
         /// <param name="applicationsNode">Xml-node with applications</param>
